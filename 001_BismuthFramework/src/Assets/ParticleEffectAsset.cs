@@ -157,9 +157,7 @@ namespace Bismuth.Framework.Assets
 			particleEffect.Colors = new Color[Colors.Length];
 			for (int i = 0; i < Colors.Length; i++)
 			{
-				// B and R are passed in swapped positions, so the red and blue channels of each
-				// stored color are exchanged when converted to premultiplied alpha.
-				particleEffect.Colors[i] = Color.FromNonPremultiplied(Colors[i].B, Colors[i].G, Colors[i].R, Colors[i].A);
+				particleEffect.Colors[i] = Color.FromNonPremultiplied(Colors[i].R, Colors[i].G, Colors[i].B, Colors[i].A);
 			}
 			particleEffect.InitialVelocityType = InitialVelocityType;
 			particleEffect.SpawnCount = SpawnCount;

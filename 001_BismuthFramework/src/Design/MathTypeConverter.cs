@@ -5,8 +5,42 @@ using Bismuth.Framework.TileMapFramework;
 
 namespace Bismuth.Framework.Design
 {
-	internal class MathTypeConverter
+	/// <summary>
+	/// Base of the math type converters: a value expands into the properties a derived converter
+	/// puts in propertyDescriptions, and converts from and to a list of its values.
+	/// </summary>
+	public class MathTypeConverter : ExpandableObjectConverter
 	{
+		/// <summary>
+		/// The properties that the converted type expands to; set by the derived converter.
+		/// </summary>
+		protected PropertyDescriptorCollection propertyDescriptions;
+
+		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+		{
+			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+		}
+
+		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+		{
+			return destinationType == typeof(string) || destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) || base.CanConvertTo(context, destinationType);
+		}
+
+		public override bool GetCreateInstanceSupported(ITypeDescriptorContext context)
+		{
+			return true;
+		}
+
+		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
+		{
+			return propertyDescriptions;
+		}
+
+		public override bool GetPropertiesSupported(ITypeDescriptorContext context)
+		{
+			return true;
+		}
+
 		#region ConvertToValues
 
 		/// <summary>

@@ -156,13 +156,13 @@ namespace Bismuth.Framework.Graphics
 							FrameIndex = 0;
 						}
 					}
-					else if (Mode == AnimationMode.Single)
+					else if (Mode == AnimationMode.Once)
 					{
 						if (FrameIndex < 0)
 						{
 							FrameIndex = 0;
 							FrameTime = 0.0f;
-							// Single mode clamps to the end it ran past and stops advancing.
+							// Once mode clamps to the end it ran past and stops advancing.
 							// FrameIndex is kept there, so Reset before Play to replay from the
 							// start.
 							State = AnimationState.Finished;
@@ -206,7 +206,7 @@ namespace Bismuth.Framework.Graphics
 				effects: effects,
 				layerDepth: layerDepth);
 		}
-		public void Draw(GameTime gameTime, SpriteBatch spriteBatch, Vector2 position, float rotation, float scale, SpriteEffects effects, float layerDepth)
+		public void Draw(GameTime gameTime, SpriteBatch spriteBatch, Vector2 position, float rotation, float scale, SpriteEffects effects = SpriteEffects.None, float layerDepth = 0.0f)
 		{
 			Rectangle sourceRectangle = Frames[FrameIndex].Rectangle;
 			Vector2 origin = Origin + Frames[FrameIndex].Origin;
@@ -231,7 +231,7 @@ namespace Bismuth.Framework.Graphics
 				effects: effects,
 				layerDepth: layerDepth);
 		}
-		public void Draw(GameTime gameTime, SpriteBatch spriteBatch, Vector2 position, Color color, float rotation, float scale, SpriteEffects effects, float layerDepth)
+		public void Draw(GameTime gameTime, SpriteBatch spriteBatch, Vector2 position, Color color, float rotation, float scale, SpriteEffects effects = SpriteEffects.None, float layerDepth = 0.0f)
 		{
 			Rectangle sourceRectangle = Frames[FrameIndex].Rectangle;
 			Vector2 origin = Origin + Frames[FrameIndex].Origin;

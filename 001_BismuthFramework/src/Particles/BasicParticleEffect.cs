@@ -343,7 +343,7 @@ namespace Bismuth.Framework.Particles
 			particle.Position += particle.Velocity * elapsed * 0.001f;
 			particle.Rotation += particle.AngularVelocity * elapsed * 0.001f;
 
-			if (ColorMode == ParticleColorMode.ThroughDuration && Colors.Length > 1 && particle.Duration > 0.0f)
+			if (ColorMode == ParticleColorMode.Animated && Colors.Length > 1 && particle.Duration > 0.0f)
 			{
 				int count = Colors.Length - 1;				
 				// With three colours (count 2) at 75% of life, index 1.5 blends Colors[1] and

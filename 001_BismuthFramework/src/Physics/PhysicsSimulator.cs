@@ -235,9 +235,10 @@ namespace Bismuth.Framework.Physics
 
                 switch (link.Influence)
                 {
-                    // Both splits the correction by inverse mass, so the lighter body moves
-                    // further.
+                    // Both and Mixed split the correction by inverse mass, so the lighter body
+                    // moves further.
                     case InfluenceMode.Both:
+                    case InfluenceMode.Mixed:
                         link.A.Position += movementOfA;
                         link.B.Position -= movementOfB;
                         break;

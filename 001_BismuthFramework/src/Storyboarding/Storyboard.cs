@@ -279,7 +279,7 @@ namespace Bismuth.Framework.Storyboarding
 						FrameTime += FrameCount;
 					}
 				}
-				else if (Mode == AnimationMode.None)
+				else if (Mode == AnimationMode.Once)
 				{
 					// Clamped to the range 0 to FrameCount. Once Finished, the storyboard is no
 					// longer Playing, so time stops advancing.
