@@ -5,7 +5,6 @@ using Bismuth.Framework.Helpers;
 using Bismuth.Framework.Input;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
-using Bismuth.Framework.Helpers.Types;
 
 namespace BugCarz
 {

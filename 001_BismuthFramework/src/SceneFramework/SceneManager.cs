@@ -25,19 +25,12 @@ namespace Bismuth.Framework.SceneFramework
 
 		/// <summary>
 		/// Begins the transition from the current scene to the named one. The named scene becomes
-		/// current once the transition is finished; with no transition, at once.
+		/// current once the transition is finished.
 		/// </summary>
 		public void ChangeScene(string name, ISceneTransition transition)
 		{
 			_nextScene = _scenes[name];
 			_transition = transition;
-
-			if (transition == null)
-			{
-				CurrentScene = _nextScene;
-				return;
-			}
-
 			transition.Begin(CurrentScene, _nextScene);
 		}
 

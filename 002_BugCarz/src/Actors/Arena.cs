@@ -2,16 +2,13 @@ namespace BugCarz.Actors
 {
     using System.Collections.Generic;
     using Bismuth.Framework;
-    using Bismuth.Framework.Audio;
     using Bismuth.Framework.Graphics;
     using Bismuth.Framework.Helpers;
     using Bismuth.Framework.Physics;
     using Bismuth.Framework.Physics.Collision;
     using Bismuth.Framework.Physics.Shapes;
-    using Bismuth.Framework.Profiling;
     using Bismuth.Framework.SceneFramework;
     using Bismuth.Framework.Storyboarding;
-    using Bismuth.Framework.Waves;
     using BugCarz.Collision;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;

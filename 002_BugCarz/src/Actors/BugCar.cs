@@ -8,7 +8,6 @@ namespace BugCarz.Actors
     using Bismuth.Framework.Physics;
     using Bismuth.Framework.Physics.Collision;
     using Bismuth.Framework.Physics.Shapes;
-    using Bismuth.Framework.Profiling;
     using Bismuth.Framework.SceneFramework;
     using Bismuth.Framework.Storyboarding;
     using BugCarz.Collision;
@@ -311,7 +310,7 @@ namespace BugCarz.Actors
             this.BodyVisual.Rotation = this.Rotation;
 
             // The head returns to its idle animation once a shot animation has finished.
-            if (this.ShootStoryboard.State == AnimationState.Stopped)
+            if (this.ShootStoryboard.State == AnimationState.Finished)
             {
                 this.ShootStoryboard.IsEnabled = false;
                 this.HeadIdleStoryboard.IsEnabled = true;
@@ -377,13 +376,7 @@ namespace BugCarz.Actors
         }
         public override void Draw(GameTime gameTime)
         {
-            // The body shadow is drawn here as well as in DrawShadow, so calling both draws it
-            // twice.
-            GameVisualShadow.Draw(
-                this.BodyVisual,
-                this.Game.SpriteBatch,
-                new Vector2(5, 5),
-                Color.Black * 0.3f);
+            // The body shadow is drawn by DrawShadow, under the wheels.
             this.BodyVisual.Draw(this.Game.SpriteBatch);
 
             this.Head.Draw(gameTime);

@@ -8,10 +8,8 @@ namespace BugCarz.Actors
     using Bismuth.Framework.Physics;
     using Bismuth.Framework.Physics.Collision;
     using Bismuth.Framework.Physics.Shapes;
-    using Bismuth.Framework.Profiling;
     using Bismuth.Framework.SceneFramework;
     using Bismuth.Framework.Storyboarding;
-    using Bismuth.Framework.Waves;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Graphics;

@@ -7,7 +7,6 @@ namespace BugCarz.Actors
     using Bismuth.Framework.Physics;
     using Bismuth.Framework.Physics.Collision;
     using Bismuth.Framework.Physics.Shapes;
-    using Bismuth.Framework.Profiling;
     using BugCarz.Collision;
     using Microsoft.Xna.Framework;
 

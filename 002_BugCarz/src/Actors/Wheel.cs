@@ -217,8 +217,8 @@ namespace BugCarz.Actors
         }
 
         /// <summary>
-        /// Each slime hit adds 0.3. Starting from 0, two hits already pass the limit: the float sum
-        /// 0.3f + 0.3f is slightly above the double 0.6.
+        /// Each slime hit adds 0.3. Starting from 0, the third hit passes the limit and explodes the
+        /// wheel.
         /// </summary>
         public override void Collision(Actor other, ICollisionSpace collisionSpace)
         {
@@ -230,7 +230,7 @@ namespace BugCarz.Actors
             {
                 BrokenFactor += 0.3f;
             }
-            if (BrokenFactor > 0.6)
+            if (BrokenFactor > 0.6f)
             {
                 Explode();
                 Game.SoundManager.GetCue("Deaths").Play();
@@ -250,7 +250,7 @@ namespace BugCarz.Actors
             {
                 BrokenFactor += 0.3f;
             }
-            if (BrokenFactor > 0.6)
+            if (BrokenFactor > 0.6f)
             {
                 Explode();
                 Game.SoundManager.GetCue("Deaths").Play();

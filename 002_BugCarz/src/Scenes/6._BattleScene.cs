@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Bismuth.Framework;
 using Bismuth.Framework.Graphics;
-using Bismuth.Framework.Content;
 using Bismuth.Framework.Particles;
 using Bismuth.Framework.Storyboarding;
-using Bismuth.Framework.Templates;
 using Bismuth.Framework.Mathematics;
-using Bismuth.Framework.Primitives2D;
 using Bismuth.Framework.SceneFramework;
 using Bismuth.Framework.Physics;
 using Bismuth.Framework.Physics.Collision;
-using Bismuth.Framework.Physics.Constraints;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

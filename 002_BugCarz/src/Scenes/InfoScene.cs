@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Bismuth.Framework.SceneFramework;
-using Bismuth.Framework.SpriteFramework;
 using BugCarz.SceneTransitions;
 
 namespace BugCarz.Scenes

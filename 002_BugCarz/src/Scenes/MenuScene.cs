@@ -1,5 +1,4 @@
 using BugCarz.Audio;
-using BugCarz.Input;
 using BugCarz.SceneTransitions;
 using Bismuth.Framework.Graphics;
 using Bismuth.Framework.SceneFramework;
@@ -37,7 +36,7 @@ namespace BugCarz.Scenes
             Game.StoryboardLoader.Unload();
 
             MenuStoryboardPart1.Play();
-            // Part2 stays disabled until Part1 has stopped.
+            // Part2 stays disabled until Part1 has finished.
             MenuStoryboardPart2.IsEnabled = false;
 
             ThemeTitle = new SoundElement("Music_Theme", Game.SoundManager, true,true,100, 100);
@@ -55,7 +54,7 @@ namespace BugCarz.Scenes
             MenuStoryboardPart1.Update(gameTime);
             MenuStoryboardPart2.Update(gameTime);
             ThemeTitle.Update(gameTime);
-            if (MenuStoryboardPart1.State == AnimationState.Stopped)
+            if (MenuStoryboardPart1.State == AnimationState.Finished)
             {
                 MenuStoryboardPart1.IsEnabled = false;
                 MenuStoryboardPart2.IsEnabled = true;
