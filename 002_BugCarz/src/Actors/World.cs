@@ -11,7 +11,11 @@ namespace BugCarz.Actors
     public class World
     {
         private LinkedList<Actor> _actors = new LinkedList<Actor>();
-        private List<KeyValuePair<Actor, bool>> _pending = new List<KeyValuePair<Actor, bool>>();
+        /// <summary>
+        /// Whether each actor changed during the running update joins (true) or leaves (false);
+        /// the last change wins.
+        /// </summary>
+        private Dictionary<Actor, bool> _pending = new Dictionary<Actor, bool>();
         private bool _isUpdating;
 
         public PhysicsSimulator PhysicsSimulator { get; private set; }
@@ -34,12 +38,11 @@ namespace BugCarz.Actors
         }
 
         /// <summary>
-        /// Clears the actor's World at once; the actor and its body leave at once, or after the
-        /// running update.
+        /// The actor, its body and its World leave at once, or after the running update; until
+        /// then it is no longer updated.
         /// </summary>
         public void Remove(Actor actor)
         {
-            actor.World = null;
             Change(actor, false);
         }
 
@@ -47,9 +50,12 @@ namespace BugCarz.Actors
         {
             if (_isUpdating)
             {
-                _pending.Add(new KeyValuePair<Actor, bool>(actor, isAdded));
+                _pending[actor] = isAdded;
                 return;
             }
+
+            if (!isAdded)
+                actor.World = null;
 
             if (isAdded && actor.Node.List == null)
             {
@@ -74,7 +80,8 @@ namespace BugCarz.Actors
 
             foreach (Actor actor in _actors)
             {
-                if (actor.World == this)
+                bool isAdded;
+                if (!_pending.TryGetValue(actor, out isAdded) || isAdded)
                     actor.Update(gameTime);
             }
 
