@@ -155,7 +155,7 @@ namespace Bismuth.Framework
 				Console.WriteLine("Loading content file: {0}", path);
 				// The file is deserialized only once until Unload; later changes on disk are not
 				// seen.
-				xmlContent = _serializer.Load(path);
+				xmlContent = _serializer.Load(path, FileMode.Open);
 				_loadedXmlContent.Add(fileName, xmlContent);
 			}
 
