@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 
 namespace Bismuth.Framework.Mathematics
@@ -71,9 +70,6 @@ namespace Bismuth.Framework.Mathematics
 		/// </summary>
 		public void GetCorners(Vector2[] corners)
 		{
-			if (corners == null || corners.Length < 4)
-				throw new ArgumentException("corners must hold 4 elements.", "corners");
-
 			corners[0] = Min;
 			corners[1] = new Vector2(Max.X, Min.Y);
 			corners[2] = Max;
