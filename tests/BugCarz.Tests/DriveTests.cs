@@ -16,8 +16,6 @@ public class DriveTests
 	private readonly TestGame _game;
 	public DriveTests(GameFixture fixture) { _game = fixture.Game; }
 
-	private static readonly Color Ground = new Color(40, 80, 30);
-
 	[Fact]
 	public void Join_SeatsSchemesInJoinOrderWithTintedCarsAndScoreRows()
 	{
@@ -45,7 +43,7 @@ public class DriveTests
 		for (int i = 0; i < 4; i++)
 			Assert.Equal(battle.BugCars[i].BodyVisual.Color, shot[(i * 20 + 16) * 1280 + 8]);
 		Assert.Equal(new Color(20, 40, 15), shot[94 * 1280 + 126]);
-		Assert.Equal(Ground, shot[98 * 1280 + 126]);
+		Assert.Equal(TestGame.Ground, shot[98 * 1280 + 126]);
 	}
 
 	[Fact]

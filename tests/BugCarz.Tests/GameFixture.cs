@@ -21,6 +21,11 @@ public class TestGame : BugCarzGame
 	private TimeSpan _total;
 
 	/// <summary>
+	/// The flat colour of the placeholder arena background.
+	/// </summary>
+	public static readonly Color Ground = new Color(40, 80, 30);
+
+	/// <summary>
 	/// Runs frames of 16 ms with these keys held, as the keyboard would report them. Like MonoGame's
 	/// fixed-step loop when drawing is slow, it draws and presents only every fourth frame and the
 	/// last one.

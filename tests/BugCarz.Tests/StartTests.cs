@@ -17,8 +17,6 @@ public class StartTests
 	private readonly TestGame _game;
 	public StartTests(GameFixture fixture) { _game = fixture.Game; }
 
-	private static readonly Color Ground = new Color(40, 80, 30);
-
 	[Fact]
 	public void Start_ShowsMenuPlaysPart1ThenPart2WithThemeAndEscapeQuits()
 	{
@@ -93,7 +91,7 @@ public class StartTests
 			Assert.Equal(new Color(140, 140, 140), At(rock.X, rock.Y));
 		// The score panel is 16 pixels high with no rows.
 		Assert.Equal(new Color(20, 40, 15), At(65, 8));
-		Assert.Equal(Ground, At(65, 24));
+		Assert.Equal(TestGame.Ground, At(65, 24));
 	}
 
 	[Fact]
