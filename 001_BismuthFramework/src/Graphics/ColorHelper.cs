@@ -15,8 +15,8 @@ namespace Bismuth.Framework.Graphics
 		{
 			HslColor hsl = HslColor.FromColor(color);
 			hsl.H = ((hsl.H + shift.H) % 1 + 1) % 1;
-			hsl.S = MathHelper.Clamp((float)(hsl.S + shift.S), 0, 1);
-			hsl.L = MathHelper.Clamp((float)(hsl.L + shift.L), 0, 1);
+			hsl.S = Math.Clamp(hsl.S + shift.S, 0, 1);
+			hsl.L = Math.Clamp(hsl.L + shift.L, 0, 1);
 			return hsl.ToColor(color.A);
 		}
 
