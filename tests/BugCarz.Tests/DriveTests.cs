@@ -103,6 +103,8 @@ public class DriveTests
 		Assert.InRange(car.Position.Y - start.Y, -200, -100);
 		Assert.InRange(car.Position.X - start.X, -5, 5);
 		Assert.False(dust);
+		var tracks = (Bismuth.Framework.Particles.BasicParticleEffect)battle.TyreTracksParticleEffect;
+		Assert.Equal(0, tracks.ParticleCount);
 
 		Drive(15, Keys.Up, Keys.Left);
 		Assert.Equal(-0.6f, car.Wheels[0].Angle);
@@ -125,10 +127,13 @@ public class DriveTests
 		Assert.True(Vector2.Dot(car.Body.Velocity, heading) < -100 * heading.Length());
 
 		Drive(10, Keys.Up, Keys.RightShift);
-		Assert.All(car.Wheels, w => { Assert.Equal(0, w.Speed); Assert.True(w.IsBlocked); });
+		Assert.All(car.Wheels, w => { Assert.Equal(0, w.Speed); Assert.True(w.TyreTracksParticleEmitter.IsActive); Assert.False(w.IsBlocked); });
 		var before = car.Position;
 		Drive(20, Keys.Up, Keys.RightShift);
 		Assert.InRange(Vector2.Distance(before, car.Position), 0, 8);
+		Assert.True(tracks.ParticleCount > 20);
+		Drive(1, Keys.Up);
+		Assert.All(car.Wheels, w => Assert.False(w.TyreTracksParticleEmitter.IsActive));
 
 		Assert.InRange(worstLink, 0, 1);
 	}

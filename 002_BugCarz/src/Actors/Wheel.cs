@@ -203,6 +203,14 @@ namespace BugCarz.Actors
                 }
             }
 
+            // The brake blocks a wheel only for the frame on which it is held, and a blocked
+            // wheel leaves tyre tracks.
+            if (IsBlocked)
+            {
+                TyreTracksParticleEmitter.IsActive = true;
+                IsBlocked = false;
+            }
+
             // Emitters are updated in both states, after IsActive has been settled for this frame.
             BloodParticleEmitter.Position = Position;
             BloodParticleEmitter.Update(gameTime);
