@@ -351,11 +351,11 @@ namespace Bismuth.Framework
         /// <param name="color"></param>
         public void DrawLine2(Vector2 start, Vector2 end, Color color)
         {
-            _lineVertices[_lineCount * 2].Position = new Vector3(start, 0);
-            _lineVertices[_lineCount * 2 + 1].Position = new Vector3(end, 0);
-            _lineVertices[_lineCount * 2].Color = color;
-            _lineVertices[_lineCount * 2 + 1].Color = color;
-            _lineCount++;
+            // The line buffer holds triangles, so the thin line is a quad one unit wide, widened
+            // across its major axis.
+            Vector2 n = Math.Abs(end.X - start.X) > Math.Abs(end.Y - start.Y) ? new Vector2(0, 0.5f) : new Vector2(0.5f, 0);
+            DrawTriangleLine(start + n, start - n, end + n, color);
+            DrawTriangleLine(start - n, end + n, end - n, color);
         }
 
         /// <summary>
@@ -370,6 +370,9 @@ namespace Bismuth.Framework
             float thincknee = 10;
 
             Vector2 d = end - start;
+            // A line of no length has no direction to widen it along, and covers nothing.
+            if (d == Vector2.Zero)
+                return;
             // n is perpendicular to the segment. For start (0,0) and end (10,0), n is (0,5) and
             // the quad spans y -5 to 5.
             var n = Vector2.Normalize(new Vector2(-d.Y, d.X)) * thincknee * 0.5f;

@@ -154,8 +154,8 @@ namespace Bismuth.Framework
 				// First time this file is loaded.
 				Console.WriteLine("Loading content file: {0}", path);
 				// The file is deserialized only once until Unload; later changes on disk are not
-				// seen.
-				xmlContent = _serializer.Load(path, FileMode.Open);
+				// seen. An empty file holds no assets.
+				xmlContent = _serializer.Load(path, FileMode.Open, new XmlContent());
 				_loadedXmlContent.Add(fileName, xmlContent);
 			}
 

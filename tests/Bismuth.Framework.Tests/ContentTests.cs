@@ -97,12 +97,15 @@ namespace Bismuth.Framework.Tests
 		}
 
 		[Fact]
-		public void MissingFileIsAClearError()
+		public void MissingOrEmptyFileIsAClearError()
 		{
 			Exception e = null;
 			_gpu.Run(() => e = Record.Exception(() => _content.Load<Animation>("Missing", "Walk")));
 			Assert.IsType<FileNotFoundException>(e);
 			Assert.False(File.Exists(Path.Combine(_dir, "Missing.xml")));
+			File.WriteAllText(Path.Combine(_dir, "Empty.xml"), "");
+			e = Record.Exception(() => _content.Load<Animation>("Empty", "Walk"));
+			Assert.Contains("Asset 'Walk' not found in content file 'Empty'", e.Message);
 		}
 
 		[Fact]

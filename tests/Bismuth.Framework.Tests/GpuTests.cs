@@ -43,6 +43,25 @@ namespace Bismuth.Framework.Tests
 			Assert.Equal(Color.Transparent, At(px, 70, 45));
 		}
 
+		[Fact]
+		public void ThinLinesQueueBesideThickOnes()
+		{
+			var px = Primitives(b =>
+			{
+				b.DrawLine(new Vector2(0, 50), new Vector2(100, 50), Color.White);
+				b.DrawLine2(new Vector2(10, 20.5f), new Vector2(90, 20.5f), Color.Lime);
+				b.DrawLine(new Vector2(0, 80), new Vector2(100, 80), Color.White);
+			});
+			Assert.Equal(Color.Lime, At(px, 50, 20));
+			Assert.Equal(Color.Transparent, At(px, 50, 22));
+			Assert.Equal(Color.Transparent, At(px, 30, 10));
+			foreach (var x in new[] { 5, 95 })
+			{
+				Assert.Equal(Color.White, At(px, x, 50));
+				Assert.Equal(Color.White, At(px, x, 80));
+			}
+		}
+
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
@@ -128,6 +147,29 @@ namespace Bismuth.Framework.Tests
 			Assert.Equal(Color.Lime, px[6]);
 			below.ZIndex = 2;
 			Assert.Equal(Color.Blue, render()[2]);
+		}
+
+		class Label : GameVisual
+		{
+			public SpriteFont Font;
+			public override void Draw(SpriteBatch spriteBatch) { DrawString(spriteBatch, Font, "A", new Vector2(10, 0), 1); }
+		}
+
+		[Fact]
+		public void VisualTextIsDrawnAtItsOffsetInTheVisualsSpace()
+		{
+			var px = _gpu.Render(64, 32, d =>
+			{
+				var rect = new Rectangle(0, 0, 4, 4);
+				var font = new SpriteFont(Solid(d, 4, Color.White), new() { rect }, new() { rect }, new() { 'A' }, 4, 0, new() { new Vector3(0, 4, 0) }, 'A');
+				var sprites = new SpriteBatch(d);
+				sprites.Begin();
+				new Label { Font = font, Position = new Vector2(20, 4), Scale = 2 }.Draw(sprites);
+				sprites.End();
+			});
+			// The offset (10, 0) is scaled with the visual: the text starts 20 pixels right of it.
+			Assert.Equal(Color.White, px[6 * 64 + 42]);
+			Assert.Equal(Color.Transparent, px[6 * 64 + 22]);
 		}
 	}
 }

@@ -63,7 +63,8 @@ namespace Bismuth.Framework.Tests
 
 		[Theory]
 		[InlineData(1, true, 6f, 6f)]
-		[InlineData(1, true, 2f, 10f)]
+		[InlineData(1, true, 2f, 5f)]
+		[InlineData(1, true, 0f, 0f)]
 		[InlineData(0, true, 2f, 2f)]
 		[InlineData(1, false, 20f, 20f)]
 		public void LinksLeaveBodiesInsideTheirRange(int iterations, bool enabled, float distance, float after)

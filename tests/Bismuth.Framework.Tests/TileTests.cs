@@ -42,7 +42,8 @@ namespace Bismuth.Framework.Tests
 		}
 
 		[Theory]
-		[InlineData(32f, RoundMode.Floor, 1, 32f)]
+		[InlineData(32f, RoundMode.Floor, 2, 32f)]
+		[InlineData(32f, RoundMode.Positive, 1, 32f)]
 		[InlineData(32f, RoundMode.Ceiling, 2, 32f)]
 		[InlineData(-10f, RoundMode.Floor, -1, -16f)]
 		[InlineData(20f, RoundMode.Ceiling, 1, 32f)]
@@ -65,6 +66,8 @@ namespace Bismuth.Framework.Tests
 			Assert.True(a + a - a == a);
 			Assert.False(a == new TileVector2(1, 2, 8));
 			Assert.Throws<Exception>(() => a + new TileVector2(1, 2, 8));
+			Assert.True(a.Equals((object)a));
+			Assert.False(a.Equals(null));
 		}
 
 		[Fact]

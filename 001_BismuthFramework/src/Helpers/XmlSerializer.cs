@@ -40,7 +40,7 @@ namespace Bismuth.Framework.Helpers
         {
             // Creating a file with FileAccess.Read throws for modes such as Create, so only
             // opening modes fit here.
-            var stream = new FileStream(fileName, fileMode, FileAccess.Read);
+            using var stream = new FileStream(fileName, fileMode, FileAccess.Read);
 
             T result;
 
@@ -48,7 +48,7 @@ namespace Bismuth.Framework.Helpers
                 result = defaultValue;
             else
             {
-                // If deserialization throws, the stream is not closed and the file stays open.
+                // If deserialization throws, the using declaration still closes the stream.
                 result = (T)Deserialize(stream);
             }
 
@@ -59,7 +59,7 @@ namespace Bismuth.Framework.Helpers
 
         public void Save(string fileName, T value)
         {
-            var stream = new FileStream(fileName, FileMode.Create);
+            using var stream = new FileStream(fileName, FileMode.Create);
 
             Serialize(stream, value);
 

@@ -48,7 +48,7 @@ namespace Bismuth.Framework.Input
 
             // OpenOrCreate makes a missing file come back as an empty one, which the length check
             // turns into a fresh default mapping.
-            var stream = new FileStream(filename, FileMode.OpenOrCreate);
+            using var stream = new FileStream(filename, FileMode.OpenOrCreate);
 
             if (stream.Length == 0)
                 result = new T();
@@ -72,7 +72,7 @@ namespace Bismuth.Framework.Input
         {
             // FileMode.Create truncates an existing file, so a failure while serializing leaves it
             // partly written.
-            var stream = new FileStream(filename, FileMode.Create);
+            using var stream = new FileStream(filename, FileMode.Create);
 
             var manager = new XmlSerializer(inputMapping.GetType());
 

@@ -262,11 +262,11 @@ namespace Bismuth.Framework.Particles
 				vel.Y = -(float)Math.Cos(angle) * velocity;
 			}
 
-			// The offset and velocity are rotated by the emitter's world rotation, and the
+			// The offset, velocity and rotation follow the emitter's world rotation, and the
 			// emitter's velocity is added, so particles inherit its motion.
 			particle.Position = emitter.WorldPosition + Vector2.Transform(spawnPosition, mat);
 			particle.Velocity = emitter.WorldVelocity + Vector2.Transform(vel, mat);
-			particle.Rotation = InitialRotation.GetValue() + emitter.Rotation;
+			particle.Rotation = InitialRotation.GetValue() + emitter.WorldRotation;
 			particle.AngularVelocity = InitialAngularVelocity.GetValue();
 			particle.Duration = Duration.GetValue();
 			particle.Timer = 0.0f;

@@ -189,10 +189,14 @@ namespace Bismuth.Framework.Physics
                 // Linked bodies get velocity from this step's displacement, so link corrections
                 // turn into momentum. The factor 1000 converts back to per second: 1.6 moved over
                 // 16 ms gives 100.
+                // Fixed and disabled bodies saved no PreviousPosition this step and keep their
+                // velocity.
                 foreach (var link in _links)
                 {
-                    link.A.Velocity = (link.A.Position - link.A.PreviousPosition)*invDeltaTime*1000.0f;
-                    link.B.Velocity = (link.B.Position - link.B.PreviousPosition)*invDeltaTime*1000.0f;
+                    if (link.A.IsEnabled && !link.A.IsFixed)
+                        link.A.Velocity = (link.A.Position - link.A.PreviousPosition)*invDeltaTime*1000.0f;
+                    if (link.B.IsEnabled && !link.B.IsFixed)
+                        link.B.Velocity = (link.B.Position - link.B.PreviousPosition)*invDeltaTime*1000.0f;
                 }
             }
         }
@@ -212,7 +216,8 @@ namespace Bismuth.Framework.Physics
 
             // 현재 B와 A의 거리
             var diff = link.B.Position - link.A.Position;
-            var length = link.MaxDistance;
+            // Too close a pair is pushed out to MinDistance, too far a pair pulled in to MaxDistance.
+            var length = diff.LengthSquared() < link.MinDistance * link.MinDistance ? link.MinDistance : link.MaxDistance;
 
             // The link pulls only when the distance leaves the Min..Max range. Inside that range
             // it is slack.
@@ -221,9 +226,13 @@ namespace Bismuth.Framework.Physics
             {
                 // 현재거리
                 nextDistance = diff.Length();
+                // Bodies on the same point give no direction to push along, so the link waits
+                // until they part.
+                if (nextDistance == 0)
+                    return;
                 var invMassSum = (link.A.InverseMass + link.B.InverseMass);
                 // Because direction is the unnormalized diff, each move along the link is the
-                // invMass share of (distance - MaxDistance). With equal masses, distance 12 and
+                // invMass share of (distance - target). With equal masses, distance 12 and
                 // MaxDistance 10, each body moves 1 toward the other.
                 diffOfTargetDistance = (nextDistance - length) / (nextDistance * invMassSum);
 

@@ -176,14 +176,15 @@ namespace Bismuth.Framework.Storyboarding
 		}
 		/// <summary>
 		/// The text scale is relative to the world scale. Example: WorldScale 2 and scale 0.5 draw
-		/// at 1.
+		/// at 1. The position is a point in the visual's own space, so it moves, turns and scales
+		/// with the visual.
 		/// </summary>
 		protected void DrawString(SpriteBatch spriteBatch, SpriteFont spriteFont, string text, Vector2 position, float scale)
 		{
 			spriteBatch.DrawString(
 				spriteFont: spriteFont,
 				text: text,
-				position: WorldPosition,
+				position: Vector2.Transform(position, WorldTransform),
 				color: Color,
 				rotation: WorldRotation,
 				origin: Origin,

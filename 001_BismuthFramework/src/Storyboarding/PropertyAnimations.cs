@@ -59,9 +59,9 @@ namespace Bismuth.Framework.Storyboarding
 		Bismuth.Framework.Storyboarding.EasingFunctions.IEasingFunction IPropertyAnimation.EasingFunction
 		{
 			get { return EasingFunction; }
-			// Any IEasingFunction that is not an EasingFunctionBase is stored as null, and Update
-			// then throws when it calls Ease.
-			set { EasingFunction = value as EasingFunctions.EasingFunctionBase; }
+			// Update eases through EasingFunctionBase, so any other IEasingFunction is refused here
+			// with an InvalidCastException.
+			set { EasingFunction = (EasingFunctions.EasingFunctionBase)value; }
 		}
 
 		/// <summary>

@@ -77,14 +77,14 @@ namespace Bismuth.Framework.TileMapFramework
 
         public static int RoundToTile(float value, int tileSize, RoundMode mode)
         {
-            // Values that sit exactly on a boundary move down one cell in Floor mode. Other
+            // Values that sit exactly on a boundary move down one cell in Positive mode. Other
             // negative values step down so that truncation acts as floor: -10 with size 16 gives
             // -1.
             float sciezka = value / tileSize;
             var roundSciezka = (int)sciezka;
             if (sciezka == roundSciezka)
             {
-                if (mode == RoundMode.Floor)
+                if (mode == RoundMode.Positive)
                     roundSciezka--;
             }
             else if (value < 0)
@@ -131,9 +131,12 @@ namespace Bismuth.Framework.TileMapFramework
 
         public override bool Equals(object obj)
         {
-            // Equals ignores TileSize, unlike ==, and casts obj to TileVector, so an argument of
-            // any other type throws.
-            TileVector other = (TileVector)obj;
+            // Equals ignores TileSize, unlike ==. It compares with a TileVector2 or a TileVector;
+            // an argument of any other type, or null, is not equal.
+            if (obj is TileVector2 vector2)
+                return this.X == vector2.X && this.Y == vector2.Y;
+            if (!(obj is TileVector other))
+                return false;
             return this.X == other.X && this.Y == other.Y;
         }
 
