@@ -54,6 +54,12 @@ public class StartTests
 		Assert.Same(_game.MenuScene, _game.SceneManager.CurrentScene);
 		_game.Step(51);
 		Assert.IsType<InfoScene>(_game.SceneManager.CurrentScene);
+
+		// A sound element that was never played stops without a next cue.
+		var unplayed = new BugCarz.Audio.SoundElement("Unplayed", _game.SoundManager, false, true, 100, 100);
+		unplayed.AddTrack("ThemeTitle");
+		unplayed.Stop();
+		Assert.NotNull(unplayed.NextCue);
 	}
 
 	[Fact]

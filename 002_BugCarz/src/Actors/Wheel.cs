@@ -134,9 +134,8 @@ namespace BugCarz.Actors
 
                 if (_regenTime < 0.2f)
                 {
-                    // The chained assignment also turns the busted visual a further quarter turn.
-                    // Line 185 resets it from the car every frame.
-                    BloodParticleEmitter.Rotation = BustedWheelVisual.Rotation = BustedWheelVisual.Rotation + MathHelper.PiOver2;
+                    // The blood springs out a quarter turn from the busted visual, along the heading.
+                    BloodParticleEmitter.Rotation = BustedWheelVisual.Rotation + MathHelper.PiOver2;
                     BloodParticleEmitter.ParticleEffect = Game.BattleScene.BloodSpringParticleEffect;
                     // Over the first 0.2 of regrowth (about 4 seconds) the rate ramps from 5 to
                     // 35.

@@ -71,13 +71,14 @@ namespace BugCarz.Audio
         }
 
         /// <summary>
-        /// Throws if no track has been added yet, because both cues are still null.
+        /// Throws if no track has been added yet, because the current cue is still null. Before the
+        /// first Play there is no next cue to stop.
         /// </summary>
         public void Stop()
         {
             if (CurrentCue.IsPlaying)
                 CurrentCue.Stop(AudioStopOptions.Immediate);
-            if (NextCue.IsPlaying)
+            if (NextCue != null && NextCue.IsPlaying)
                 NextCue.Stop(AudioStopOptions.Immediate);
             IsRunning = false;
             IsCurrent = true;

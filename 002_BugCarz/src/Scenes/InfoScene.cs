@@ -1,6 +1,8 @@
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Bismuth.Framework.Input;
 using Bismuth.Framework.SceneFramework;
 using BugCarz.SceneTransitions;
 
@@ -43,10 +45,10 @@ namespace BugCarz.Scenes
             // Keeps the menu's title theme updating while this screen is shown.
             Game.MenuScene.ThemeTitle.Update(gameTime);
 
-            // The keyboard test does not depend on i, so any held key triggers on the first pass
-            // of the loop.
+            // The keyboard test does not depend on i, so any key pressed this frame triggers on the
+            // first pass of the loop; a key still held from the menu does not.
             for(int i=0; i<8; ++i)
-                if (Input[i].ActionA.IsPressedOnce || Input[i].ActionB.IsPressedOnce || kbs.GetPressedKeys().Length > 0)
+                if (Input[i].ActionA.IsPressedOnce || Input[i].ActionB.IsPressedOnce || kbs.GetPressedKeys().Any(key => InputManager.GetPreviousState().KeyboardState.IsKeyUp(key)))
                 {
                     Game.SoundManager.GetCue("Claws").Play();
                     Game.SceneManager.ChangeScene("BattleScene", new FadeSceneTransition(Game));

@@ -1,6 +1,8 @@
+using System.Linq;
 using BugCarz.Audio;
 using BugCarz.SceneTransitions;
 using Bismuth.Framework.Graphics;
+using Bismuth.Framework.Input;
 using Bismuth.Framework.SceneFramework;
 using Bismuth.Framework.Storyboarding;
 using Microsoft.Xna.Framework;
@@ -63,9 +65,9 @@ namespace BugCarz.Scenes
             // Change scene
             for (int i = 0; i < 8; i++)
             {
-                // Any keyboard key also counts, so this fires on the first slot. Break keeps the
-                // scene change to one call.
-                if (Input[i].ActionA.IsPressedOnce || Input[i].ActionB.IsPressedOnce || keyboardState.GetPressedKeys().Length > 0)
+                // Any keyboard key pressed this frame also counts, so this fires on the first slot;
+                // a key still held from the battle does not. Break keeps the scene change to one call.
+                if (Input[i].ActionA.IsPressedOnce || Input[i].ActionB.IsPressedOnce || keyboardState.GetPressedKeys().Any(key => InputManager.GetPreviousState().KeyboardState.IsKeyUp(key)))
                 {
                     ThemeTitle.Stop();
                     Game.SoundManager.GetCue("Claws").Play();
