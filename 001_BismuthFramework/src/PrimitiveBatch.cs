@@ -125,10 +125,9 @@ namespace Bismuth.Framework
         public void DrawRectangle(Rectangle rectangle, Color borderColor, Color fillColor)
         {
             var position = new Vector2(rectangle.X, rectangle.Y);
-            // Despite its name, size holds the bottom-right corner: rectangle (10,20,30,40) gives
-            // (10,20) and (40,60).
-            var size = new Vector2() { X = rectangle.X + rectangle.Width, Y = rectangle.Y + rectangle.Height };
-            DrawRectangle(new BoundingBox2D(position, size), borderColor, fillColor);
+            // Rectangle (10,20,30,40) gives the corners (10,20) and (40,60).
+            var bottomRight = new Vector2() { X = rectangle.X + rectangle.Width, Y = rectangle.Y + rectangle.Height };
+            DrawRectangle(new BoundingBox2D(position, bottomRight), borderColor, fillColor);
         }
 
         /// <summary>
@@ -169,8 +168,8 @@ namespace Bismuth.Framework
         public void DrawRectangle(Rectangle rectangle, Color borderColor, Color fillColor, Matrix transformation)
         {
             var position = new Vector2(rectangle.X, rectangle.Y);
-            var size = new Vector2() { X = rectangle.X + rectangle.Width, Y = rectangle.Y + rectangle.Height };
-            DrawRectangle(new BoundingBox2D(position, size), borderColor, fillColor, transformation);
+            var bottomRight = new Vector2() { X = rectangle.X + rectangle.Width, Y = rectangle.Y + rectangle.Height };
+            DrawRectangle(new BoundingBox2D(position, bottomRight), borderColor, fillColor, transformation);
         }
 
         Vector2[] _corners = new Vector2[4];
@@ -184,7 +183,7 @@ namespace Bismuth.Framework
         /// <param name="endAngle"></param>
         /// <param name="segments"></param>
         /// <returns></returns>
-        Vector2[] CreateCircel(Vector2 center, float radius, float startAngle, float endAngle, int segments)
+        Vector2[] CreateCircle(Vector2 center, float radius, float startAngle, float endAngle, int segments)
         {
             // There are segments + 1 points so both ends of the arc are included. For a full
             // circle the last point repeats the first.
@@ -202,13 +201,13 @@ namespace Bismuth.Framework
             }
             
             // A full circle with 32 segments steps by π/16.
-            float detla = (endAngle - startAngle) / segments;
+            float delta = (endAngle - startAngle) / segments;
             float angle = startAngle;
 
             for (int i = 0; i <= segments; i++)
             {
                 result[i] = center + radius * new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
-                angle += detla;
+                angle += delta;
             }
             
             return result;
@@ -239,7 +238,7 @@ namespace Bismuth.Framework
         public void DrawCircle(Vector2 center, float radius, float startAngle, float endAngle, Color borderColor, Color fillColor)
         {
             // The segment count is fixed at 32 whatever the radius.
-            var points = CreateCircel(center, radius, startAngle, endAngle, 32);
+            var points = CreateCircle(center, radius, startAngle, endAngle, 32);
 
             for (int i = 0; i < points.Length - 1; i++)
             {
@@ -275,7 +274,7 @@ namespace Bismuth.Framework
         /// <param name="transform"></param>
         public void DrawCircle(Vector2 center, float radius, float startAngle, float endAngle, Color borderColor, Color fillColor, Matrix transform)
         {
-            var points = CreateCircel(center, radius, startAngle, endAngle, 32);
+            var points = CreateCircle(center, radius, startAngle, endAngle, 32);
 
             for (int i = 0; i < points.Length - 1; i++)
             {
@@ -367,7 +366,7 @@ namespace Bismuth.Framework
         public void DrawLine(Vector2 start, Vector2 end, Color color)
         {
             // The width is fixed at 10 units, split evenly on both sides of the segment.
-            float thincknee = 10;
+            float thickness = 10;
 
             Vector2 d = end - start;
             // A line of no length has no direction to widen it along, and covers nothing.
@@ -375,7 +374,7 @@ namespace Bismuth.Framework
                 return;
             // n is perpendicular to the segment. For start (0,0) and end (10,0), n is (0,5) and
             // the quad spans y -5 to 5.
-            var n = Vector2.Normalize(new Vector2(-d.Y, d.X)) * thincknee * 0.5f;
+            var n = Vector2.Normalize(new Vector2(-d.Y, d.X)) * thickness * 0.5f;
 
             Vector2 A = start + n;
             Vector2 B = end + n;

@@ -54,16 +54,16 @@ namespace Bismuth.Framework.Design
             // Produces the culture-formatted text, for example "3, 4" for X 3 and Y 4.
             if (destinationType == typeof(string) && value is TileVector)
             {
-                TileVector vector2 = (TileVector)value;
+                TileVector tileVector = (TileVector)value;
 
-                return ConvertFromValues(context, culture, new int[] { vector2.X, vector2.Y });
+                return ConvertFromValues(context, culture, new int[] { tileVector.X, tileVector.Y });
             }
 
             // An InstanceDescriptor lets designer serialization rebuild the value through the
             // (int, int) constructor.
             if (destinationType == typeof(InstanceDescriptor) && value is TileVector)
             {
-                TileVector vector2 = (TileVector)value;
+                TileVector tileVector = (TileVector)value;
 
                 ConstructorInfo constructorInfo = typeof(TileVector).GetConstructor(new Type[]
                 {
@@ -72,7 +72,7 @@ namespace Bismuth.Framework.Design
                 });
 
                 if (constructorInfo != null)
-                    return new InstanceDescriptor(constructorInfo, new object[] { vector2.X, vector2.Y });
+                    return new InstanceDescriptor(constructorInfo, new object[] { tileVector.X, tileVector.Y });
             }
 
             return base.ConvertTo(context, culture, value, destinationType);

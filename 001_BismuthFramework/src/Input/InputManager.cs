@@ -54,9 +54,9 @@ namespace Bismuth.Framework.Input
                 result = new T();
             else
             {
-                var manager = new XmlSerializer(typeof(T));
+                var serializer = new XmlSerializer(typeof(T));
 
-                result = (T)manager.Deserialize(stream);
+                result = (T)serializer.Deserialize(stream);
             }
 
             stream.Close();
@@ -74,9 +74,9 @@ namespace Bismuth.Framework.Input
             // partly written.
             using var stream = new FileStream(filename, FileMode.Create);
 
-            var manager = new XmlSerializer(inputMapping.GetType());
+            var serializer = new XmlSerializer(inputMapping.GetType());
 
-            manager.Serialize(stream, inputMapping);
+            serializer.Serialize(stream, inputMapping);
 
             stream.Flush();
             stream.Close();

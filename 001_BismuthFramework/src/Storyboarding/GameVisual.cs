@@ -67,7 +67,7 @@ namespace Bismuth.Framework.Storyboarding
 		#region Computed Replacements
 
 		/// <summary>
-		/// Gets the absolute texform of this <see cref="GameVisual"/>.
+		/// Gets the absolute transform of this <see cref="GameVisual"/>.
 		/// </summary>
 		public Matrix WorldTransform
 		{
@@ -77,10 +77,10 @@ namespace Bismuth.Framework.Storyboarding
 				// parent's transform goes on the right so it applies after the local one. Example:
 				// Scale 2, Position (10,0) and a parent at (100,0) take the local point (1,0) to
 				// (2,0), then (12,0), then (112,0).
-				Matrix texform = Matrix.CreateScale(Scale) * Matrix.CreateRotationZ(Rotation) * Matrix.CreateTranslation(new Vector3(Position, 0.0f));
+				Matrix transform = Matrix.CreateScale(Scale) * Matrix.CreateRotationZ(Rotation) * Matrix.CreateTranslation(new Vector3(Position, 0.0f));
 
-				if (_parent == null) { return texform; }
-				return texform * _parent.WorldTransform;
+				if (_parent == null) { return transform; }
+				return transform * _parent.WorldTransform;
 			}
 		}
 		/// <summary>

@@ -140,9 +140,9 @@ namespace Bismuth.Framework.TileMapFramework
 			// Maps a coordinate to a tile index. Off-boundary values floor, so with tileSize 16,
 			// 20 gives 1 and -4 gives -1. An exact boundary value like 32 gives 2, or 1 under
 			// RoundMode.Positive, so the boundary falls in the tile to its left.
-			float value2 = value / tileSize;
-			int tile = (int)value2;
-			if (value2 == tile)
+			float quotient = value / tileSize;
+			int tile = (int)quotient;
+			if (quotient == tile)
 			{
 				if (mode == RoundMode.Positive)
 					tile--;
@@ -173,9 +173,9 @@ namespace Bismuth.Framework.TileMapFramework
 			{
 				// Floors a negative value to a multiple of tileSize, so -20 with tileSize 16 gives
 				// -32, not the -16 truncation would give.
-				float value2 = value / tileSize;
-				int tile = (int)value2;
-				if (value2 != tile)
+				float quotient = value / tileSize;
+				int tile = (int)quotient;
+				if (quotient != tile)
 				{
 					tile--;
 				}

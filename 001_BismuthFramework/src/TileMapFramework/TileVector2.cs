@@ -80,17 +80,17 @@ namespace Bismuth.Framework.TileMapFramework
             // Values that sit exactly on a boundary move down one cell in Positive mode. Other
             // negative values step down so that truncation acts as floor: -10 with size 16 gives
             // -1.
-            float sciezka = value / tileSize;
-            var roundSciezka = (int)sciezka;
-            if (sciezka == roundSciezka)
+            float quotient = value / tileSize;
+            var tile = (int)quotient;
+            if (quotient == tile)
             {
                 if (mode == RoundMode.Positive)
-                    roundSciezka--;
+                    tile--;
             }
             else if (value < 0)
-                roundSciezka--;
+                tile--;
 
-            return roundSciezka;
+            return tile;
         }
 
         public static float Round(float value, int tileSize, RoundMode mode)
@@ -102,20 +102,20 @@ namespace Bismuth.Framework.TileMapFramework
 
             if (value < 0)
             {
-                float sciezka = value / tileSize;
-                int roundSciezka = (int)sciezka;
+                float quotient = value / tileSize;
+                int tile = (int)quotient;
 
-                if (sciezka != roundSciezka)
-                    roundSciezka--;
+                if (quotient != tile)
+                    tile--;
 
-                value = roundSciezka * tileSize;
+                value = tile * tileSize;
             }
             else
             {
                 // Truncation floors here because value is not negative: 20 with size 16 gives 16.
-                int sciezka = (int)(value / tileSize);
+                int tile = (int)(value / tileSize);
 
-                value = sciezka * tileSize;
+                value = tile * tileSize;
             }
 
             if (mode == RoundMode.Ceiling)
