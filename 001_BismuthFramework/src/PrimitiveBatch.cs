@@ -429,7 +429,6 @@ namespace Bismuth.Framework
         /// </summary>
         public void Apply()
         {
-            BlendState blendState = new BlendState();
             RasterizerState rState = new RasterizerState();
             // Callers' triangles come with mixed winding, so culling is turned off. The device
             // keeps this state after Apply returns.

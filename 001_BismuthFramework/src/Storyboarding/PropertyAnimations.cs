@@ -150,8 +150,8 @@ namespace Bismuth.Framework.Storyboarding
 			{
 				// Each axis is eased separately over the same normalized time, so the path stays
 				// on the straight From-To line only when the curve is applied equally.
-				float x = EasingFunction.Ease(elapsedTime, From.X, To.X - From.X, (float)Duration);
-				float y = EasingFunction.Ease(elapsedTime, From.Y, To.Y - From.Y, (float)Duration);
+				float x = EasingFunction.Ease(elapsedTime, From.X, To.X - From.X, Duration);
+				float y = EasingFunction.Ease(elapsedTime, From.Y, To.Y - From.Y, Duration);
 
 				Target.Position = new Vector2(x, y);
 			}

@@ -26,7 +26,7 @@ namespace Bismuth.Framework.Storyboarding
             // EaseIn takes (time, start, change, duration).
             if (elapsedTime < Duration)
             {
-                Target.Rotation = EasingFunction.Ease(elapsedTime, From, (To - From), (float)Duration);
+                Target.Rotation = EasingFunction.Ease(elapsedTime, From, (To - From), Duration);
             }
             else
             {

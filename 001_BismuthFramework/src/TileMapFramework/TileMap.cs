@@ -121,8 +121,7 @@ namespace Bismuth.Framework.TileMapFramework
                     if (tile != null)
                     {
                         Vector2 screenVector2 = TileVector.ToVector(new TileVector(x, y), TileSize);
-                        var vector2 = screenVector2;
-                        tile.Draw(spriteBatch, position + vector2, 0);
+                        tile.Draw(spriteBatch, position + screenVector2, 0);
                     }
                 }
             }
@@ -140,8 +139,7 @@ namespace Bismuth.Framework.TileMapFramework
                     if (tile != null)
                     {
                         var screenVector2 = TileVector.ToVector(new TileVector(x, y), TileSize);
-                        var vector2 = screenVector2;
-                        tile.Draw(spriteBatch, position + vector2, color, 0);
+                        tile.Draw(spriteBatch, position + screenVector2, color, 0);
                     }
                 }
             }
@@ -180,9 +178,7 @@ namespace Bismuth.Framework.TileMapFramework
                 if (x < Size.X && x >= 0 && y < Size.Y && y >= 0)
                 {
                     // Row-major order: cell (2, 1) in a map 10 wide is at index 12.
-                    var tile = Map[y*Size.X + x];
-
-                    return tile;
+                    return Map[y*Size.X + x];
                 }
 
                 return null;
