@@ -104,7 +104,7 @@ namespace Bismuth.Framework.Storyboarding
 			get
 			{
 				if (_parent == null) { return Rotation; }
-				// Rotation adds up the chain and scale multiplies (line 114), so SpriteBatch can
+				// Rotation adds up the chain and scale multiplies (WorldScale), so SpriteBatch can
 				// take them as scalars.
 				return _parent.WorldRotation + Rotation;
 			}

@@ -106,8 +106,8 @@ namespace Bismuth.Framework.TileMapFramework
 		}
 
 		/// <summary>
-		/// Return false to let the body pass through this tile on the X axis; line 706 does the
-		/// same for Y.
+		/// Return false to let the body pass through this tile on the X axis; HandleCollisionY does
+		/// the same for Y.
 		/// </summary>
 		protected virtual bool HandleCollisionX(Body body, Tile tile, TileVector cell)
 		{
