@@ -20,7 +20,7 @@ namespace BugCarz.Actors
     /// </summary>
     public class BugCar : Actor
     {
-        private SlimeBall _slimeBallTemlpate;
+        private SlimeBall _slimeBallTemplate;
         private float _shootCooldown;
 
         public PlayerInput Input { get; set; }
@@ -105,9 +105,9 @@ namespace BugCarz.Actors
 
             // The template is never added to the world. Shots are clones of it and copy its
             // collision spaces, so AddCollisionSpace must run after LoadContent.
-            this._slimeBallTemlpate = new SlimeBall(this.Game);
-            this._slimeBallTemlpate.Owner = this;
-            this._slimeBallTemlpate.LoadContent();
+            this._slimeBallTemplate = new SlimeBall(this.Game);
+            this._slimeBallTemplate.Owner = this;
+            this._slimeBallTemplate.LoadContent();
 
             this.Hook.LoadContent();
 
@@ -128,7 +128,7 @@ namespace BugCarz.Actors
             // Projectiles only collide with the border and the arena obstacles. Contact with cars
             // is tested by hand in SlimeBall.CheckCollision.
             if ((collisionSpace is BorderCollisionSpace) || (collisionSpace == this.Game.BattleScene.Arena.CollisionSpace))
-                this._slimeBallTemlpate.Body.CollisionSpaces.Add(collisionSpace);
+                this._slimeBallTemplate.Body.CollisionSpaces.Add(collisionSpace);
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace BugCarz.Actors
 
 
                 // Shoot new slime from the slime-cannon
-                var slimeBall = (SlimeBall)this._slimeBallTemlpate.Clone();
+                var slimeBall = (SlimeBall)this._slimeBallTemplate.Clone();
                 // The shot starts at the head's world position and moves in the head's world
                 // direction, so it includes the head's turn angle.
                 slimeBall.Position = this.HeadVisual.WorldPosition;

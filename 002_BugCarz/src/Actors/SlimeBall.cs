@@ -15,7 +15,7 @@ namespace BugCarz.Actors
     /// </summary>
     public class SlimeBall : Projectile
     {
-        private SlimeImpact _slimeImpaceTemplate;
+        private SlimeImpact _slimeImpactTemplate;
         private bool _isDestroyed;
 
         public ParticleEmitter ParticleEmitter { get; private set; }
@@ -34,8 +34,8 @@ namespace BugCarz.Actors
         public override void LoadContent()
         {
             this.ParticleEmitter.ParticleEffect = this.Game.BattleScene.SlimeBallParticleEffect;
-            this._slimeImpaceTemplate = new SlimeImpact(this.Game);
-            this._slimeImpaceTemplate.LoadContent();
+            this._slimeImpactTemplate = new SlimeImpact(this.Game);
+            this._slimeImpactTemplate.LoadContent();
         }
 
         public override Projectile Clone()
@@ -50,14 +50,14 @@ namespace BugCarz.Actors
         {
             base.CloneCore(projectile);
 
-            var chappyBall = (SlimeBall)projectile;
+            var slimeBall = (SlimeBall)projectile;
 
-            chappyBall._slimeImpaceTemplate = this._slimeImpaceTemplate;
+            slimeBall._slimeImpactTemplate = this._slimeImpactTemplate;
             // Collision spaces are copied from the template, because a fresh body starts with
             // none.
-            chappyBall.Body.CollisionSpaces.AddRange(this.Body.CollisionSpaces);
+            slimeBall.Body.CollisionSpaces.AddRange(this.Body.CollisionSpaces);
 
-            chappyBall.ParticleEmitter.ParticleEffect = this.ParticleEmitter.ParticleEffect;
+            slimeBall.ParticleEmitter.ParticleEffect = this.ParticleEmitter.ParticleEffect;
         }
 
         public override void Collision(Actor other, ICollisionSpace collisionSpace)
@@ -87,7 +87,7 @@ namespace BugCarz.Actors
             this._isDestroyed = true;
             this.World.Remove(this);
 
-            var impact = (SlimeImpact)this._slimeImpaceTemplate.Clone();
+            var impact = (SlimeImpact)this._slimeImpactTemplate.Clone();
             impact.Position = this.Position;
             this.World.Add(impact);
         }
@@ -174,9 +174,9 @@ namespace BugCarz.Actors
         public bool IsColliding(Body bodyA)
         {
             Body bodyB = this.Body;
-            CircleShape circleB = (CircleShape)bodyA.Shape;
-            CircleShape circleA = (CircleShape)bodyB.Shape;
-            float minDist = circleB.Radius + circleA.Radius;
+            CircleShape circleA = (CircleShape)bodyA.Shape;
+            CircleShape circleB = (CircleShape)bodyB.Shape;
+            float minDist = circleA.Radius + circleB.Radius;
             if ((bodyB.Position - bodyA.Position).LengthSquared() < minDist * minDist)
                 return true;
             else

@@ -27,7 +27,7 @@ namespace BugCarz.Actors
         public BugCar BugCar { get; private set; }
         public float Angle { get; set; }
         public float BrokenFactor { get; set; }
-        public float BrokenCouner { get; set; }
+        public float BrokenCounter { get; set; }
         public bool IsBlocked { get; set; }
         public Animation WheelAnimation { get; set; }
         public SpriteEffects WheelAnimationSpriteEffects { get; set; }
@@ -162,7 +162,7 @@ namespace BugCarz.Actors
                     Game.SoundManager.GetCue("AcidHitting").Play();
                     IsDestroyed = false;
                     BrokenFactor = 0;
-                    BrokenCouner = 0;
+                    BrokenCounter = 0;
                     _regenTime = 0f;
                 }
             }
@@ -170,8 +170,8 @@ namespace BugCarz.Actors
             {
                 // The wobble phase advances with speed, and BrokenFactor is its amplitude in
                 // radians. At BrokenFactor 0 there is no wobble.
-                BrokenCouner += elapsed * Speed * 0.00007f;
-                Rotation = BugCar.Rotation + Angle + (float)Math.Sin(BrokenCouner) * BrokenFactor;
+                BrokenCounter += elapsed * Speed * 0.00007f;
+                Rotation = BugCar.Rotation + Angle + (float)Math.Sin(BrokenCounter) * BrokenFactor;
                 // The 5% decay is per call, not scaled by elapsed time. After 14 updates about
                 // half the speed remains.
                 Speed *= 0.95f;

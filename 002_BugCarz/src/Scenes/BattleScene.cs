@@ -151,7 +151,7 @@ namespace BugCarz.Scenes
         /// Zero while playing; otherwise the 1-based PlayerIndex of the winner, which also picks
         /// the win texture.
         /// </summary>
-        private int _hasWinner;
+        private int _winnerPlayerIndex;
         /// <summary>
         /// One car per seat, built at load time and only added to the world when a player joins.
         /// </summary>
@@ -270,10 +270,10 @@ namespace BugCarz.Scenes
             bugCar.AddLarvaeCollisionSpace(LarvaeCollisionSpace);
 
             // The new car is not yet in BugCars here, so it is never paired with itself.
-            foreach (BugCar Actor in BugCars)
+            foreach (BugCar otherCar in BugCars)
             {
-                bugCar.AddCollisionSpace(Actor.CollisionSpace);
-                Actor.AddCollisionSpace(bugCar.CollisionSpace);
+                bugCar.AddCollisionSpace(otherCar.CollisionSpace);
+                otherCar.AddCollisionSpace(bugCar.CollisionSpace);
             }
 
             bugCar.AddCollisionSpace(Arena.CollisionSpace);
@@ -303,13 +303,13 @@ namespace BugCarz.Scenes
             return bugCar;
         }
 
-        public void TinchBugCar(GameVisual gameVisual, int colorIndex, params string[] ignoreList)
+        public void TintBugCar(GameVisual gameVisual, int colorIndex, params string[] ignoreList)
         {
             if (!ignoreList.Contains(gameVisual.Name))
                 gameVisual.Color = _colors[colorIndex];
 
             foreach (GameVisual child in gameVisual.Children)
-                TinchBugCar(child, colorIndex, ignoreList);
+                TintBugCar(child, colorIndex, ignoreList);
         }
 
         /// <summary>
@@ -357,7 +357,7 @@ namespace BugCarz.Scenes
             }
             // Once someone has won, the scene stops updating, only Escape is handled, and the win
             // screen stays frozen.
-            if (_hasWinner > 0)
+            if (_winnerPlayerIndex > 0)
                 return;
 
             UpdatePlayerSpawn();
@@ -391,7 +391,7 @@ namespace BugCarz.Scenes
             // Checks for exactly 5, so the first seat in order to reach it takes the win.
             for (int i = 0; i < _playerCount; i++)
                 if (Players[i].Score == 5)
-                    _hasWinner = Players[i].PlayerIndex;
+                    _winnerPlayerIndex = Players[i].PlayerIndex;
         }
 
         public override void Draw(GameTime gameTime)
@@ -469,8 +469,8 @@ namespace BugCarz.Scenes
                 Game.SpriteBatch.DrawString(Game.Font, Players[i].Score.ToString(), new Vector2(122 - scoreSize.X, i * 20 + 4), Color.White);
             }
 
-            if (_hasWinner > 0)
-                Game.SpriteBatch.Draw(_winner[_hasWinner - 1], new Vector2(300,180), Color.White);
+            if (_winnerPlayerIndex > 0)
+                Game.SpriteBatch.Draw(_winner[_winnerPlayerIndex - 1], new Vector2(300,180), Color.White);
 
             Game.SpriteBatch.End();
             Game.PrimitiveBatch.Apply();
