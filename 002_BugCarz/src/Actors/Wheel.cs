@@ -194,9 +194,9 @@ namespace BugCarz.Actors
                 }
                 WheelAnimation.Update(gameTime);
 
-                // Math.Abs(220) is just 220. Dust shows when this wheel's velocity differs from
-                // the car body's by more than that.
-                if ((BugCar.Body.Velocity - Body.Velocity).Length() > Math.Abs(220))
+                // Dust shows when this wheel's velocity differs from the car body's by more than
+                // 220.
+                if ((BugCar.Body.Velocity - Body.Velocity).Length() > 220)
                 {
                     DustParticleEmitter.IsActive = true;
                 }

@@ -93,9 +93,9 @@ namespace BugCarz.Audio
                 // Volume and pitch go to both cues each frame, so a change is heard on the next
                 // Update.
                 CurrentCue.SetVariable("CustomVolume", Volume);
-                CurrentCue.SetVariable("CustomPitch", (float)Pitch);
+                CurrentCue.SetVariable("CustomPitch", Pitch);
                 NextCue.SetVariable("CustomVolume", Volume);
-                NextCue.SetVariable("CustomPitch", (float)Pitch);
+                NextCue.SetVariable("CustomPitch", Pitch);
 
                 if (IsCurrent)
                 {

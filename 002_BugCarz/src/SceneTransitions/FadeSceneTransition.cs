@@ -55,7 +55,7 @@ namespace BugCarz.SceneTransitions
         public void Draw(GameTime gameTime)
         {
             // Exactly at the midpoint, only a black screen is drawn.
-            var transitionCenter = (float)SceneChangeTime / 2f;
+            var transitionCenter = SceneChangeTime / 2f;
 
             if (SceneChangeCounter > transitionCenter)
             {
@@ -76,8 +76,8 @@ namespace BugCarz.SceneTransitions
             var fadeRectangle = new Rectangle(
                 0,
                 0,
-                1280,
-                800);
+                this.Game.ResolutionManager.VirtualWidth,
+                this.Game.ResolutionManager.VirtualHeight);
 
             // Alpha is sin(pi * counter / time). It is 0 at both ends and 1 at the midpoint. For
             // example, a counter of 50 out of 100 gives fully black.

@@ -176,7 +176,7 @@ namespace BugCarz.Scenes
             LarvaeCollisionSpace.HandleCollision = false;
 
             ZoomManager = new ZoomManager(Game);
-            ZoomManager.ScreenBox = new BoundingBox2D(0, 0, 1280, 800);
+            ZoomManager.ScreenBox = new BoundingBox2D(0, 0, Game.ResolutionManager.VirtualWidth, Game.ResolutionManager.VirtualHeight);
             ZoomManager.ActorBox = new BoundingBox2D(-200, 200);
             
             _inactivePlayerInputs = new PlayerInput[8];
@@ -466,7 +466,7 @@ namespace BugCarz.Scenes
                 string score = Players[i].Score.ToString();
                 Vector2 scoreSize = Game.Font.MeasureString(score);
                 // Right-aligns the score so its right edge is at x = 122.
-                Game.SpriteBatch.DrawString(Game.Font, Players[i].Score.ToString(), new Vector2(122 - scoreSize.X, i * 20 + 4), Color.White);
+                Game.SpriteBatch.DrawString(Game.Font, score, new Vector2(122 - scoreSize.X, i * 20 + 4), Color.White);
             }
 
             if (_winnerPlayerIndex > 0)
